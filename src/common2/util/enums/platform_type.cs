@@ -1,0 +1,3 @@
+namespace common2.util.enums {
+public enum platform_type { none, facebook, instagram, tiktok, others }
+}
