@@ -1,4 +1,6 @@
 using System.IO;
+using audio;
+using common2;
 using log4net;
 using log4net.Appender;
 using log4net.Config;
@@ -18,6 +20,8 @@ sealed partial class App : Application {
 
 	protected override void OnLaunched(LaunchActivatedEventArgs e) {
 		configure_log();
+		global_state.inst.exit_app = Exit;
+		_ = sounds.inst.load_presets_async();
 		if (Window.Current.Content is not Frame frame) {
 			frame                  = new Frame();
 			Window.Current.Content = frame;

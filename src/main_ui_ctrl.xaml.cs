@@ -1155,6 +1155,7 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 	}
 
 	void preview_mouse_move(object sender, Windows.UI.Xaml.Input.PointerRoutedEventArgs e) {
+		global_state.inst.last_mouse_move = DateTime.Now;
 		var pos = e.get_position(timeline_pane);
 		// Any pointer at or below the top edge of the timeline pane counts as hovering it.
 		// can_toggle_play uses this to leave Space to the timeline.
@@ -1242,7 +1243,7 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 				string[] version_parts = common_util.version_str().Split('.');
 				release.assert(version_parts.Length == 3);
 
-				var show_html_url = "https://alerts.example/alert.php?" +
+				var show_html_url = sett.inst.server_url + "alert.php?" +
 				                    $"major={version_parts[0]}&" +
 				                    $"minor={version_parts[1]}&" +
 				                    $"build={version_parts[2]}&" +

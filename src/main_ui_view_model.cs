@@ -86,18 +86,18 @@ namespace edit_ui.main
     public IReadOnlyList<pane_item> left_panes { get; } = new[]
     {
       new pane_item { icon = PackIconMaterialKind.Image, title = "My Media", 
-        tooltip = "Show/Hide - My Media Pane", type = pane_item_type.media_pane},
+        tooltip = "Show/Hide - My Media Pane", type = pane_item_type.browse_media},
       new pane_item { icon = PackIconMaterialKind.FormatTextbox, title = "Texts",
-        tooltip = "Show/Hide - Texts Pane", type = pane_item_type.text_effects},
+        tooltip = "Show/Hide - Texts Pane", type = pane_item_type.text},
       new pane_item { icon = PackIconMaterialKind.Star, title = "Shapes (BETA)",
-        tooltip = "Show/Hide - Shapes Pane", type = pane_item_type.shape_effects},
+        tooltip = "Show/Hide - Shapes Pane", type = pane_item_type.shape},
       new pane_item { icon = PackIconMaterialKind.Blur, title = "Masks (BETA)",
-        tooltip = "Show/Hide - Masks Pane", type = pane_item_type.mask_effects},
+        tooltip = "Show/Hide - Masks Pane", type = pane_item_type.mask},
       new pane_item { icon = PackIconMaterialKind.MusicBox, title = "Preset Music", 
-        tooltip = "Show/Hide - Preset Music Pane", type = pane_item_type.music_pane},
+        tooltip = "Show/Hide - Preset Music Pane", type = pane_item_type.music},
       new pane_item { simple_icon = PackIconSimpleIconsKind.AdobeStock, 
         title = "Stock Videos/Photos - www.pexels.com", 
-        tooltip = "Show/Hide Stock Videos/Photos", type = pane_item_type.stock_pane},
+        tooltip = "Show/Hide Stock Videos/Photos", type = pane_item_type.pexels},
     };
 
     public IReadOnlyList<pane_item> right_panes { get; } = new[]
@@ -105,11 +105,11 @@ namespace edit_ui.main
       new pane_item { icon = PackIconMaterialKind.Tune, title = "Properties", 
         tooltip = "Properties", type = pane_item_type.properties},
       new pane_item { icon = PackIconMaterialKind.TagText, title = "About Us", 
-        tooltip = "About Us", type = pane_item_type.about_pane},
+        tooltip = "About Us", type = pane_item_type.settings},
       new pane_item { icon = PackIconMaterialKind.HelpNetwork, title = "Help", 
-        tooltip = "Help", type = pane_item_type.help_pane},
+        tooltip = "Help", type = pane_item_type.help},
       new pane_item { icon = PackIconMaterialKind.Export, title = "Export", 
-        tooltip = "Export video to .mp4", type = pane_item_type.export_pane},
+        tooltip = "Export video to .mp4", type = pane_item_type.download_video},
     };
 
     /// <summary>
@@ -120,7 +120,7 @@ namespace edit_ui.main
 
     /// <summary>
     /// Only the first three right panes are listed, so Export is left out of this list while
-    /// pane(pane_item_type.export_pane) can still find it in right_panes.
+    /// pane(pane_item_type.download_video) can still find it in right_panes.
     /// </summary>
     public IReadOnlyList<pane_item> visible_right_panes => right_panes.Take(3).ToList();
     

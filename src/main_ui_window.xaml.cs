@@ -260,7 +260,7 @@ namespace edit_ui.main
                 track_event.main_window("validate-email");
                 // A missing stored e-mail is sent as an empty value instead of failing the escape
                 // call.
-                var to_read = $"https://app-host.example/is_valid.php?email={Uri.EscapeDataString(sett.inst.user_email ?? "")}";
+                var to_read = $"{sett.inst.server_url}is_valid.php?email={Uri.EscapeDataString(sett.inst.user_email ?? "")}";
                 // Only a reply that starts with "1" counts as valid; any other reply shows the
                 // welcome screen in validate mode.
                 if (!(await http_util.read_url(to_read, http_util.priority.background)).StartsWith("1"))

@@ -26,8 +26,8 @@ public class global_state : INotifyPropertyChanged {
 
 	global_state() {
 		is_first_run = !File.Exists(sett.file);
-		is_update    = !is_first_run && sett.inst.last_version != setup_kit_util.current_version();
-		sett.inst.last_version = setup_kit_util.current_version();
+		is_update    = !is_first_run && sett.inst.last_version != app_version.current();
+		sett.inst.last_version = app_version.current();
 		tutorial_completed_count_at_startup = sett.inst.completed_tutorials.Count;
 	}
 

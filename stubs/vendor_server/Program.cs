@@ -1,0 +1,48 @@
+// Stand-in for the vendor's web service: answers every path the app calls, on 127.0.0.1, from
+// what it was sent and the files in its folder. Every request is recorded in requests.log.
+// usage (in this folder): dotnet run -- PORT
+using System.Net;
+using System.Text;
+
+var port       = args.Length > 0 ? args[0] : "8080";
+var root       = Directory.GetCurrentDirectory();
+var subscribed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+var listener   = new HttpListener();
+listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+listener.Start();
+Console.WriteLine($"vendor stand-in on http://127.0.0.1:{port}/ with the files of {root}");
+
+string read(string name) => File.Exists(Path.Combine(root, name)) ? File.ReadAllText(Path.Combine(root, name)) : "";
+
+// The files of a folder, relative to it, one a line.
+string list(string folder) => Directory.Exists(Path.Combine(root, folder))
+	? string.Join("\n", Directory.GetFiles(Path.Combine(root, folder), "*", SearchOption.AllDirectories)
+	                             .Select(f => Path.GetRelativePath(Path.Combine(root, folder), f).Replace('\\', '/')).Order())
+	: "";
+
+while (true) {
+	var context = await listener.GetContextAsync();
+	var request = context.Request;
+	var query   = request.QueryString;
+	var path    = request.Url!.AbsolutePath.TrimStart('/');
+	var body    = new StreamReader(request.InputStream).ReadToEnd();
+	File.AppendAllText(Path.Combine(root, "requests.log"), $"{DateTime.Now:s} {request.HttpMethod} {request.Url.PathAndQuery} {body}\n");
+
+	if (path == "subscribe.php" && query["email"] is { } email)
+		subscribed.Add(email);
+	var answer = path switch {
+		"is_valid.php" => subscribed.Contains(query["email"] ?? "") ? "1" : "0",
+		"offer.php"    => read("offer.txt"),
+		"alert.php"    => read("alert.txt"),
+		"presets.php"  => list("presets"),
+		"version.php"  => query["version"] ?? "",   // no newer version than the app's own
+		_              => null
+	};
+	var file  = Path.Combine(root, path);
+	var bytes = answer != null ? Encoding.UTF8.GetBytes(answer)
+	          : path != "" && File.Exists(file) ? File.ReadAllBytes(file)
+	          : Array.Empty<byte>();
+	context.Response.ContentLength64 = bytes.Length;
+	context.Response.OutputStream.Write(bytes);
+	context.Response.Close();
+}
