@@ -35,6 +35,7 @@ while (true) {
 		"offer.php"    => read("offer.txt"),
 		"alert.php"    => read("alert.txt"),
 		"presets.php"  => list("presets"),
+		"stock.php"    => string.Join("\n", list("stock").Split('\n').Where(f => f.Contains(query["query"] ?? "", StringComparison.OrdinalIgnoreCase))),
 		"version.php"  => query["version"] ?? "",   // no newer version than the app's own
 		_              => null
 	};
