@@ -25,7 +25,6 @@ using rel_controls_ui2.load_ui_project;
 using rel_controls_ui2.ui_project.effect;
 using rel_controls_ui2.ui_project.media;
 using rel_controls_ui2.ui_project.project;
-using rel_controls_ui2.util.collection;
 using rel_controls_ui2.@global;
 using select_media.cache;
 using startup;
@@ -59,7 +58,6 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 	timer ping_timer_;
 	double monitor_play_fragment_end_ms_;
 	capture_control_keyboard capture_;
-	collection_unsubscribe unsubscribe_events_;
 	bool hovering_timeline_pane_;
 	bool hovering_video_pane_;
 	bool is_loaded_;
@@ -1207,6 +1205,10 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 
 			await startup();
 			global_state.inst.after_startup = true;
+
+			// The panes and the tutorial control are ready once the project is open.
+			tutorial_ctrl.model.PropertyChanged += tutorial_ctrl_PropertyChanged;
+			register_interactive_tutorial_ctrls();
 			
 
 			// Media is selected on the left and properties on the right by default. This runs
@@ -1365,6 +1367,28 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 			await sounds.inst.load_one_preset_song();
 		}
 
+	}
+
+	// Finishes opening the first project as change_project does for a later one.
+	Task finish_loading_project() {
+		undo_project.inst.clear_undo_project(model.project);
+		if (model.project.items_no_transitions().Any()) {
+			select_first_item();
+		}
+		else {
+			handle_no_selection();
+		}
+
+		loading_ctrl.set_visible(false);
+		if (create_info_.tutorial != null) {
+			create_info_.tutorial.download_media_async();
+			tutorial_ctrl.model.hint_ctrl = hint_ctrl;
+			tutorial_ctrl.model.tutorial  = create_info_.tutorial;
+			tutorial_ctrl.model.project   = model.project;
+		}
+
+		global_state.inst.is_ready = true;
+		return Task.CompletedTask;
 	}
 
 	void change_project(ui_video_project project) {

@@ -1,43 +1,31 @@
 using Windows.Foundation;
 using Windows.UI.Core;
-using edit_ui.keyboard;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using log4net;
 using log4net.Appender;
 using log4net.Core;
-using rel_controls_ui2.ui_project.conversation;
-using rel_controls_ui2.ui_project.project;
-using rel_controls_ui2.ui_project.text;
 using Windows.Graphics.Display;
 using Windows.UI.Text.Core;
 using Windows.UI.ViewManagement;
 using Windows.UI.Xaml.Controls;
 using startup;
-using System.IO;
-using Newtonsoft.Json;
 using Windows.UI.Xaml;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Windows.Storage.Pickers;
 using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Navigation;
-using basic_ui_complete.sound_fx;
 using common2;
-using common2.cache;
 using common2.msg_box;
 using common2.settings;
 using common2.stats;
 using common2.util;
 using common2.util.enums;
 using common2.util.server_events;
-using edit_ui.main.menus;
-using media_list_pane.media_items.pickers;
-using rel_controls_ui2.@global;
 using rel_controls_ui2.util;
 using startup.projects_pane;
-using video.fuck_it.effect_parent;
 using video.video_jpeg;
 
 namespace edit_ui.main
@@ -178,7 +166,7 @@ namespace edit_ui.main
         /// </summary>
         async void main_Model_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(main_ui_ctrl.view_model.rerun_main_ctrl))
+            if (e.PropertyName == nameof(main_ui_view_model.rerun_main_ctrl))
             {
                 var run_type = main_.model.rerun_main_ctrl;
                 main_.set_visible(false);
@@ -188,37 +176,6 @@ namespace edit_ui.main
             }
         }
 
-        async Task test_create_conversation_project()
-        {
-            await select_sound_effect_view_model.load_sound_effects();
-
-            var p = global_ui_state.inst.effect_parent_factory.create_effect_parent_for_play("dummy",
-                this.grid, new effect_parent_factory_settings());
-            p.size = new Size(360, 640);
-            
-            while (!(global_ui_state.inst.measure_text?.can_measure() ?? false))
-            {
-                await Task.Delay(100);
-            }
-            logger.Debug("measure text created");
-
-            var settings = new create_conversation_args
-            {
-                len_ms = 40000,
-                conversation_rect = new Rect(0.1, 0.8, 0.6, 0.5),
-                conversation_text = File.ReadAllText(dirs.root_dir + "_dummy_conversation.txt"),
-            };
-
-            settings.draw_template = new basic_draw_text_info {font_name = "tahoma"};
-            settings.conversation_type = ui_conversation.conversation_type.imessage;
-            settings.use_default_colors();
-
-            var dummy_project = new create_sub_project_conversation(settings, new ui_video_project { meta_properties = project_meta_properties.custom_30fps_portrait() }).generate();
-            File.WriteAllText(dirs.projects_dir + "_dummy_conversation.cinematic", JsonConvert.SerializeObject(dummy_project));
-            logger.Debug("conversation created");
-            p.Dispose();
-        }
-        
         async Task<startup.startup_info> open_startup_pane(startup_run_type type)
         {
             var w = new startup_pane_ctrl(type);

@@ -1,0 +1,31 @@
+using System.Threading.Tasks;
+using rel_controls_ui2.load_ui_project;
+using rel_controls_ui2.ui_project.project;
+using startup;
+using startup.projects_pane;
+using Xunit;
+
+public class startup_tests {
+	[Fact]
+	public void a_new_project_with_an_empty_name_is_refused() {
+		var picker = new startup_pane_view_model();
+		picker.create("  ");
+		Assert.False(picker.go_next);
+		Assert.Null(picker.startup);
+		Assert.NotEqual("", picker.message);
+	}
+
+	[Fact]
+	public async Task a_malformed_e_mail_is_refused() {
+		var welcome = new welcome_screen_view_model { email = "someone@nowhere" };
+		await welcome.submit();
+		Assert.False(welcome.go_next);
+		Assert.NotEqual("", welcome.message);
+	}
+
+	[Fact]
+	public void the_project_list_shows_the_saved_projects() {
+		new ui_project_save_to_disk().save(new ui_video_project { project_name = "holiday" });
+		Assert.Contains("holiday", new startup_pane_view_model().projects);
+	}
+}
