@@ -9,8 +9,8 @@ using common2.settings;
 using common2.util.version;
 
 namespace common2 {
-// The app's shared state. Created on the UI thread by the first window, whose context
-// begin_invoke posts to.
+// The app's shared state. Created on the UI thread at launch, whose context begin_invoke
+// posts to.
 public class global_state : INotifyPropertyChanged {
 	static global_state inst_;
 	public static global_state inst => inst_ ??= new global_state();

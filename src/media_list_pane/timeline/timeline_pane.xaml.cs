@@ -49,6 +49,7 @@ public sealed partial class timeline_pane : UserControl {
 	}
 
 	void draw() {
+		if (model.project == null) return;
 		var px = model.px_per_ms;
 		canvas.Children.Clear();
 		var layers = model.project.layers;
