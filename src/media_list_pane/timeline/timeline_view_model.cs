@@ -16,8 +16,8 @@ using action_type = common2.global_action.action_type;
 
 namespace media_list_pane.timeline {
 // The timeline's state, and the edits it makes on the project: each edit takes an undo snapshot
-// first and ends with change_operation_complete. Undo and redo are left to the editor, which
-// calls undo() and redo().
+// first, ends with change_operation_complete and asks for the properties to be read again. Undo
+// and redo are left to the editor, which calls undo() and redo().
 public class timeline_view_model : INotifyPropertyChanged {
 	// The length given to presets, and to media whose length the media pane has not cached.
 	public const double default_length_ms = 5000;
@@ -229,6 +229,7 @@ public class timeline_view_model : INotifyPropertyChanged {
 		undo_project.inst.save_state(project_);
 		a();
 		project_.change_operation_complete();
+		wants_refresh_properties = true;
 	}
 
 	void act(action_type type) {
@@ -354,7 +355,6 @@ public class timeline_view_model : INotifyPropertyChanged {
 			if (add) item.keyframes.Add(at);
 			else item.keyframes.Remove(at);
 		});
-		wants_refresh_properties = true;
 	}
 
 	void paste(bool overwrite) {
