@@ -7,9 +7,9 @@ using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Input;
 
 namespace common_ui.util {
-// The window's keys: keeps global_state's Ctrl and Alt flags current and hands each key down to
-// key_down. Unless capture_all_the_time, keys are handed on only while the control
-// shows and no text box has the focus.
+// The window's keys: at each key down, reads the Ctrl and Alt states from the window into
+// global_state (the window raises no key event for Alt alone) and hands the key to key_down. A
+// focused text box keeps its keys; unless capture_all_the_time, so does a hidden control.
 public class capture_control_keyboard : IDisposable {
 	readonly CoreWindow window_ = Window.Current.CoreWindow;
 	readonly UIElement ctrl_;
@@ -17,30 +17,20 @@ public class capture_control_keyboard : IDisposable {
 	public capture_control_keyboard(UIElement ctrl) {
 		ctrl_            =  ctrl;
 		window_.KeyDown += on_key_down;
-		window_.KeyUp   += on_key_up;
 	}
 
 	public Action<key_event> key_down { get; set; }
 	public bool capture_all_the_time { get; set; }
 
 	void on_key_down(CoreWindow sender, KeyEventArgs a) {
-		set_modifiers(a.VirtualKey, true);
-		if (!capture_all_the_time && (FocusManager.GetFocusedElement() is TextBox || ctrl_.Visibility != Visibility.Visible))
+		global_state.inst.is_ctrl_pressed = window_.GetKeyState(VirtualKey.Control).HasFlag(CoreVirtualKeyStates.Down);
+		global_state.inst.is_alt_pressed  = window_.GetKeyState(VirtualKey.Menu).HasFlag(CoreVirtualKeyStates.Down);
+		if (FocusManager.GetFocusedElement() is TextBox || (!capture_all_the_time && ctrl_.Visibility != Visibility.Visible))
 			return;
 		key_down?.Invoke(new key_event { VirtualKey = a.VirtualKey });
 	}
 
-	void on_key_up(CoreWindow sender, KeyEventArgs a) => set_modifiers(a.VirtualKey, false);
-
-	static void set_modifiers(VirtualKey key, bool down) {
-		if (key == VirtualKey.Control) global_state.inst.is_ctrl_pressed = down;
-		if (key == VirtualKey.Menu) global_state.inst.is_alt_pressed = down;
-	}
-
-	public void Dispose() {
-		window_.KeyDown -= on_key_down;
-		window_.KeyUp   -= on_key_up;
-	}
+	public void Dispose() => window_.KeyDown -= on_key_down;
 
 	public class key_event {
 		public VirtualKey VirtualKey { get; set; }
