@@ -4,11 +4,13 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using browse_effects;
+using common_ui.util;
 using common2.util;
 using common2.util.enums;
 using rel_controls_ui2.interactive_tutorial;
 using rel_controls_ui2.ui_project.project;
 using Windows.ApplicationModel.DataTransfer;
+using Windows.System;
 using Windows.UI;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
@@ -22,6 +24,9 @@ namespace media_list_pane.timeline {
 public sealed partial class timeline_pane : UserControl {
 	const double row_height = 40;
 
+	capture_control_keyboard capture_;
+	bool pointer_over_;
+
 	public timeline_view_model model { get; } = new();
 
 	// Nothing on the timeline asks for platform music: this stays unraised.
@@ -32,6 +37,16 @@ public sealed partial class timeline_pane : UserControl {
 		DataContext              =  model;
 		quality_ctrl.ItemsSource =  Enum.GetNames(typeof(play_quality_type));
 		model.PropertyChanged    += model_changed;
+		PointerEntered           += (s, e) => pointer_over_ = true;
+		PointerExited            += (s, e) => pointer_over_ = false;
+		Loaded                   += (s, e) => capture_ = new capture_control_keyboard(this) { key_down = key_down };
+		Unloaded                 += (s, e) => capture_.Dispose();
+	}
+
+	// Space plays and pauses while the pointer is over the timeline; main_ui_ctrl leaves it here.
+	void key_down(capture_control_keyboard.key_event a) {
+		if (a.VirtualKey == VirtualKey.Space && pointer_over_)
+			model.is_playing = !model.is_playing;
 	}
 
 	void model_changed(object sender, PropertyChangedEventArgs e) {
