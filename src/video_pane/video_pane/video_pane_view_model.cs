@@ -40,10 +40,12 @@ public class video_pane_view_model : INotifyPropertyChanged {
 		else try_start_play();
 	}
 
+	// The player is at ms already: it is not moved.
 	void play_tick() {
 		var ms = Math.Min(sound_track_player.inst.position_ms, total_ms);
 		if (ms >= total_ms) stop_play();
-		position_ms = ms;
+		position_ms_ = ms;
+		on_property_changed(nameof(position_ms));
 	}
 
 	// What the frame shows: an effect preview, the media pane's video, or the project at the
@@ -77,11 +79,13 @@ public class video_pane_view_model : INotifyPropertyChanged {
 	}
 
 	double position_ms_;
+	// A move while playing moves the player too.
 	public double position_ms {
 		get => position_ms_;
 		set {
 			if (value == position_ms_) return;
 			position_ms_ = value;
+			if (is_playing) sound_track_player.inst.position_ms = value;
 			on_property_changed();
 		}
 	}
