@@ -94,6 +94,17 @@ public class timeline_tests {
 	}
 
 	[Fact]
+	public void the_monitor_reports_the_item_selected_by_duplicate_and_by_undo() {
+		media_timeline_item shown = null;
+		new monitor_video_project(model.project) { on_item_change = (i, n) => shown = n == "is_selected" && i.is_selected ? i : shown };
+		model.select(item("a"));
+		act(action_type.duplicate);
+		Assert.Equal(4000, shown.start_ms);
+		model.undo();
+		Assert.Same(item("a"), shown);
+	}
+
+	[Fact]
 	public async Task the_play_clock_stops_at_total_ms() {
 		var video = new video_pane_view_model { total_ms = 100 };
 		video.try_start_play();

@@ -7,6 +7,7 @@ using rel_controls_ui2.ui_project.media;
 namespace rel_controls_ui2.ui_project.project {
 // Reports each property change of each item of a project. The item set is read again on every
 // change of the project, so added items are watched and removed ones are let go.
+// An item already selected when first watched is reported as a change of is_selected.
 public class monitor_video_project {
 	readonly ui_video_project project_;
 	readonly HashSet<media_timeline_item> items_ = new();
@@ -25,8 +26,11 @@ public class monitor_video_project {
 			item.PropertyChanged -= item_changed;
 			items_.Remove(item);
 		}
-		foreach (var item in now.Where(items_.Add))
+		foreach (var item in now.Where(items_.Add)) {
 			item.PropertyChanged += item_changed;
+			if (item.is_selected)
+				item_changed(item, new PropertyChangedEventArgs(nameof(item.is_selected)));
+		}
 	}
 
 	void item_changed(object sender, PropertyChangedEventArgs e) => on_item_change?.Invoke((media_timeline_item)sender, e.PropertyName);
