@@ -1203,13 +1203,12 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 
 			update_ui_from_show_type();
 
-			await startup();
-			global_state.inst.after_startup = true;
-
-			// The panes and the tutorial control are ready once the project is open.
+			// Registered before startup sets the tutorial, so its first step finds its control.
 			tutorial_ctrl.model.PropertyChanged += tutorial_ctrl_PropertyChanged;
 			register_interactive_tutorial_ctrls();
-			
+
+			await startup();
+			global_state.inst.after_startup = true;
 
 			// Media is selected on the left and properties on the right by default. This runs
 			// after startup so the project is already set.
