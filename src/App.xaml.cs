@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading.Tasks;
 using audio;
 using common2;
 using log4net;
@@ -16,11 +17,20 @@ sealed partial class App : Application {
 	public App() {
 		InitializeComponent();
 		Suspending += on_suspending;
+		// A fresh window reopens the project that the suspend saved. Resuming is not raised on the
+		// UI thread.
+		Resuming   += (s, o) => global_state.inst.begin_invoke(() => {
+			global_state.inst.can_use_hotkeys = true;
+			(Window.Current.Content as Frame)?.Navigate(typeof(main.main_ui_window));
+		});
 	}
 
 	protected override void OnLaunched(LaunchActivatedEventArgs e) {
 		configure_log();
-		global_state.inst.exit_app = Exit;
+		global_state.inst.exit_app = async () => {
+			await close_window();
+			Exit();
+		};
 		_ = sounds.inst.load_presets_async();
 		if (Window.Current.Content is not Frame frame) {
 			frame                  = new Frame();
@@ -45,11 +55,16 @@ sealed partial class App : Application {
 
 	async void on_suspending(object sender, SuspendingEventArgs e) {
 		var deferral = e.SuspendingOperation.GetDeferral();
-		if ((Window.Current.Content as Frame)?.Content is main.main_ui_window window) {
-			await window.close();
-			window.Dispose();
-		}
+		await close_window();
 		deferral.Complete();
+	}
+
+	// Saves first: telling the vendor may take long.
+	static async Task close_window() {
+		if ((Window.Current.Content as Frame)?.Content is main.main_ui_window window) {
+			window.Dispose();
+			await window.close();
+		}
 	}
 }
 }

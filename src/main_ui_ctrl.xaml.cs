@@ -1115,7 +1115,8 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 	}
 
 	void auto_save() {
-		if (video_pane.model.is_playing || model.project == null)
+		// A disposed editor leaves saving to the one that replaced it.
+		if (disposed_ || video_pane.model.is_playing || model.project == null)
 			return;
 		// Autosave is skipped while the left button is held, so a save does not land in the middle
 		// of a drag. The pending flag survives until a later tick.
@@ -1186,7 +1187,8 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 		// handler never throws from the logging path.
 		common2.util.exception_util.on_log_exception += () => {
 			try {
-				save_project_to_disk_.save(model.project);
+				if (!disposed_)
+					save_project_to_disk_.save(model.project);
 			}
 			catch {
 			}
@@ -1508,8 +1510,11 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 			return;
 		disposed_ = true;
 
-		if (model.project != null)
+		if (model.project != null) {
 			save_project_to_disk_.save(model.project);
+			// A resume reopens it, also after a switch or an import.
+			sett.inst.last_edited_project_name = model.project.project_name + ".cinematic";
+		}
 
 		capture_?.Dispose();
 	}

@@ -21,8 +21,8 @@ public class global_state : INotifyPropertyChanged {
 	readonly Stopwatch spent_                   = Stopwatch.StartNew();
 	readonly Stopwatch foreground_              = new();
 
-	// Exits the app; App sets it at launch.
-	public Action exit_app;
+	// Saves and closes the editor, then exits the app; App sets it at launch.
+	public Func<Task> exit_app;
 
 	global_state() {
 		is_first_run = !File.Exists(sett.file);
@@ -79,8 +79,7 @@ public class global_state : INotifyPropertyChanged {
 
 	public Task graceful_exit() {
 		sett.inst.save();
-		exit_app?.Invoke();
-		return Task.CompletedTask;
+		return exit_app?.Invoke() ?? Task.CompletedTask;
 	}
 
 	public double spent_milisecs()      => spent_.ElapsedMilliseconds;
