@@ -175,6 +175,7 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 				my_media_ctrl.model.project_guid   = model.project.guid;
 				my_media_ctrl.model.project_folder = model.project.consolidated_project_folder;
 				my_media_ctrl.model.shared_folder  = dirs.shared_projects_dir;
+				global_ui_state.inst.edited_project = model.project;
 
 				monitor_video_project_      = new monitor_video_project(model.project) { on_item_change = item_property_changed };
 
@@ -1458,7 +1459,9 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 
 		if (file is not null)
 		{
-			var project = await new load_from_json2().from_archive(file.Path);
+			// System.IO may not read the picked file, but its copy.
+			var copy    = await file.CopyAsync(ApplicationData.Current.TemporaryFolder, file.Name, NameCollisionOption.ReplaceExisting);
+			var project = await new load_from_json2().from_archive(copy.Path);
 			if (project is not null)
 			{
 				model.project = project;
