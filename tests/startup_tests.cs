@@ -15,6 +15,17 @@ public class startup_tests {
 		Assert.NotEqual("", picker.message);
 	}
 
+	[Theory]
+	[InlineData("taken")]
+	[InlineData("a:b")]
+	public void a_new_project_with_a_taken_name_or_one_a_file_name_cannot_hold_is_refused(string name) {
+		new ui_project_save_to_disk().save(new ui_video_project { project_name = "taken" });
+		var picker = new startup_pane_view_model();
+		picker.create(name);
+		Assert.False(picker.go_next);
+		Assert.NotEqual("", picker.message);
+	}
+
 	[Fact]
 	public async Task a_malformed_e_mail_is_refused() {
 		var welcome = new welcome_screen_view_model { email = "someone@nowhere" };

@@ -26,10 +26,15 @@ public class startup_pane_view_model : INotifyPropertyChanged {
 		go_next = true;
 	}
 
-	// A new project, in a folder of its own; an empty name is refused.
+	// A new project, in a folder of its own; an empty name, a taken one and one that a file name
+	// cannot hold are refused.
 	public void create(string name, tutorial_info tutorial = null) {
 		if (string.IsNullOrWhiteSpace(name)) {
 			message = "Please give the new project a name.";
+			return;
+		}
+		if (name.Any(c => @"\/:*?""<>|".Contains(c)) || File.Exists(dirs.projects_dir + name + ui_project_save_to_disk.extension)) {
+			message = @"Please give the new project a name that no project has, without \ / : * ? "" < > |.";
 			return;
 		}
 		var folder = dirs.projects_dir + name + Path.DirectorySeparatorChar;
