@@ -36,7 +36,7 @@ while (true) {
 		"alert.php"    => read("alert.txt"),
 		"presets.php"  => list("presets"),
 		"stock.php"    => string.Join("\n", list("stock").Split('\n').Where(f => f.Contains(query["query"] ?? "", StringComparison.OrdinalIgnoreCase))),
-		"version.php"  => query["version"] ?? "",   // no newer version than the app's own
+		"version.php"  => File.Exists(Path.Combine(root, "version.txt")) ? read("version.txt") : query["version"] ?? "",
 		_              => null
 	};
 	var file  = Path.Combine(root, path);

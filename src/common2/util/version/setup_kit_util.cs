@@ -13,8 +13,12 @@ public static class setup_kit_util {
 	public static async Task download_update_task() {
 		var answer  = (await server_util.call("version.php", ("version", app_version.current()))).Split('\n');
 		var version = answer[0].Trim();
-		if (answer.Length < 2 || !app_version.is_newer(version, app_version.current()))
+		if (answer.Length < 2 || !app_version.is_newer(version, app_version.current())) {
+			// A kit left from an earlier update is not launched again.
+			if (has_update_downloaded_locally())
+				File.Delete(kit_file);
 			return;
+		}
 		if (await http_util.download_file(answer[1].Trim(), kit_file))
 			global_state.inst.begin_invoke(() => global_state.inst.update_text = "Update to " + version);
 	}
