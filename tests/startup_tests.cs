@@ -1,4 +1,7 @@
+using System;
 using System.Threading.Tasks;
+using common2;
+using common2.settings;
 using rel_controls_ui2.load_ui_project;
 using rel_controls_ui2.ui_project.project;
 using startup;
@@ -24,6 +27,15 @@ public class startup_tests {
 		picker.create(name);
 		Assert.False(picker.go_next);
 		Assert.NotEqual("", picker.message);
+	}
+
+	[Fact]
+	public void the_first_run_is_the_run_with_no_stored_e_mail_even_with_settings() {
+		bool first_run() => ((global_state)Activator.CreateInstance(typeof(global_state), true)).is_first_run;
+		sett.inst.user_email = "";
+		Assert.True(first_run());
+		sett.inst.user_email = "someone@example.com";
+		Assert.False(first_run());
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.IO;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,7 +24,7 @@ public class global_state : INotifyPropertyChanged {
 	public Func<Task> exit_app;
 
 	global_state() {
-		is_first_run = !File.Exists(sett.file);
+		is_first_run = string.IsNullOrEmpty(sett.inst.user_email);
 		is_update    = !is_first_run && sett.inst.last_version != app_version.current();
 		sett.inst.last_version = app_version.current();
 		tutorial_completed_count_at_startup = sett.inst.completed_tutorials.Count;

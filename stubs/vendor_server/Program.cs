@@ -6,7 +6,8 @@ using System.Text;
 
 var port       = args.Length > 0 ? args[0] : "8080";
 var root       = Directory.GetCurrentDirectory();
-var subscribed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+// Kept in subscribed.txt, so that a restart keeps them.
+var subscribed = new HashSet<string>(read("subscribed.txt").Split('\n', StringSplitOptions.RemoveEmptyEntries), StringComparer.OrdinalIgnoreCase);
 var listener   = new HttpListener();
 listener.Prefixes.Add($"http://127.0.0.1:{port}/");
 listener.Start();
@@ -28,8 +29,8 @@ while (true) {
 	var body    = new StreamReader(request.InputStream).ReadToEnd();
 	File.AppendAllText(Path.Combine(root, "requests.log"), $"{DateTime.Now:s} {request.HttpMethod} {request.Url.PathAndQuery} {body}\n");
 
-	if (path == "subscribe.php" && query["email"] is { } email)
-		subscribed.Add(email);
+	if (path == "subscribe.php" && query["email"] is { } email && subscribed.Add(email))
+		File.AppendAllText(Path.Combine(root, "subscribed.txt"), email + "\n");
 	var answer = path switch {
 		"is_valid.php" => subscribed.Contains(query["email"] ?? "") ? "1" : "0",
 		"offer.php"    => read("offer.txt"),
