@@ -1116,8 +1116,7 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 	}
 
 	void auto_save() {
-		// A disposed editor leaves saving to the one that replaced it.
-		if (disposed_ || video_pane.model.is_playing || model.project == null)
+		if (video_pane.model.is_playing || model.project == null)
 			return;
 		// Autosave is skipped while the left button is held, so a save does not land in the middle
 		// of a drag. The pending flag survives until a later tick.
@@ -1520,6 +1519,10 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 		}
 
 		capture_?.Dispose();
+		// The window that replaced this editor saves and pings from now on.
+		foreach (var t in new[] { auto_save_timer_, check_no_movement_timer_, ping_timer_, monitor_end_play_fragment_timer_ })
+			if (t != null)
+				t.is_enabled = false;
 	}
 
 	void Main_grid_OnSizeChanged(object sender, SizeChangedEventArgs e) {
