@@ -12,12 +12,12 @@ public class ui_project_save_to_disk {
 
 	readonly object lock_ = new();
 
-	public static string file_of(ui_video_project p) => dirs.projects_dir + p.project_name + extension;
+	public static string file_of(string project_name) => dirs.projects_dir + project_name + extension;
 
-	public void save(ui_video_project p) => write(file_of(p), p.to_json());
+	public void save(ui_video_project p) => write(file_of(p.project_name), p.to_json());
 
 	public Task save_async(ui_video_project p) {
-		var (file, text) = (file_of(p), p.to_json());
+		var (file, text) = (file_of(p.project_name), p.to_json());
 		return Task.Run(() => write(file, text));
 	}
 

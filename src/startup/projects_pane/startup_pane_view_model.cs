@@ -21,7 +21,7 @@ public class startup_pane_view_model : INotifyPropertyChanged {
 	public IReadOnlyList<tutorial_info> tutorials { get; } = app_data.section<tutorial_info>("tutorials");
 
 	public void open(string name) {
-		var project = ui_video_project.from_json(File.ReadAllText(dirs.projects_dir + name + ui_project_save_to_disk.extension));
+		var project = ui_video_project.from_json(File.ReadAllText(ui_project_save_to_disk.file_of(name)));
 		startup = new startup_info { project = project };
 		go_next = true;
 	}
@@ -33,7 +33,7 @@ public class startup_pane_view_model : INotifyPropertyChanged {
 			message = "Please give the new project a name.";
 			return;
 		}
-		if (name.Any(c => @"\/:*?""<>|".Contains(c)) || File.Exists(dirs.projects_dir + name + ui_project_save_to_disk.extension)) {
+		if (name.Any(c => @"\/:*?""<>|".Contains(c)) || File.Exists(ui_project_save_to_disk.file_of(name))) {
 			message = @"Please give the new project a name that no project has, without \ / : * ? "" < > |.";
 			return;
 		}
