@@ -42,8 +42,7 @@ public class handle_3way_horiz_splitter {
 			width = column.ActualWidth > 0 ? column.ActualWidth : width;
 		side.set_visible(visible);
 		splitter.set_visible(visible);
-		column.MinWidth = visible ? side.MinWidth : 0;
-		column.Width    = new GridLength(visible ? width : 0);
+		column.Width = new GridLength(visible ? width : 0);
 		adjust_min_width();
 		return width;
 	}
