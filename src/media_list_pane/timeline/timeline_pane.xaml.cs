@@ -107,7 +107,6 @@ public sealed partial class timeline_pane : UserControl {
 		}
 		model.select(item);
 		model.playhead_ms = ms;
-		draw();
 	}
 
 	void canvas_drag_over(object sender, DragEventArgs e) => e.AcceptedOperation = DataPackageOperation.Copy;
