@@ -58,6 +58,7 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 	timer ping_timer_;
 	double monitor_play_fragment_end_ms_;
 	capture_control_keyboard capture_;
+	Action save_on_log_exception_;
 	bool hovering_timeline_pane_;
 	bool hovering_video_pane_;
 	bool is_loaded_;
@@ -1185,7 +1186,7 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 
 		// Any logged exception triggers a save of the project. Save errors are swallowed so this
 		// handler never throws from the logging path.
-		common2.util.exception_util.on_log_exception += () => {
+		common2.util.exception_util.on_log_exception += save_on_log_exception_ = () => {
 			try {
 				if (!disposed_)
 					save_project_to_disk_.save(model.project);
@@ -1528,8 +1529,20 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 	void Main_grid_OnSizeChanged(object sender, SizeChangedEventArgs e) {
 	}
 
+	// Releases what Loaded takes, so a reload does not take it twice and the global handlers do not
+	// keep an unloaded editor alive.
 	void Main_ui_ctrl_OnUnloaded(object sender, RoutedEventArgs e) {
 		capture_?.Dispose();
+		my_media_ctrl.model.PropertyChanged                  -= my_media_Model_PropertyChanged;
+		my_media_ctrl.model.previewing_video.PropertyChanged -= add_media_Previewing_video_PropertyChanged;
+		global_state.inst.PropertyChanged                    -= global_state_PropertyChanged;
+		timeline_pane.model.PropertyChanged                  -= timeline_pane_Model_on_property_changed;
+		video_pane.model.PropertyChanged                     -= video_pane_Model_PropertyChanged;
+		export_video_ctrl.model.PropertyChanged              -= export_Model_PropertyChanged;
+		tutorial_ctrl.model.PropertyChanged                  -= tutorial_ctrl_PropertyChanged;
+		common2.util.exception_util.on_log_exception         -= save_on_log_exception_;
+		auto_save_timer_.is_enabled         = false;
+		check_no_movement_timer_.is_enabled = false;
 	}
 
 	void export_video_click(object sender, RoutedEventArgs e) {

@@ -34,6 +34,7 @@ namespace edit_ui.main
     {
         private main_ui_ctrl main_;
         private try_resize_main_window try_resize_;
+        private TypedEventHandler<CoreWindow, WindowActivatedEventArgs> on_activated_;
 
         public main_ui_window()
         {
@@ -118,7 +119,7 @@ namespace edit_ui.main
 
             // Keeps the global foreground flag in step with the core window; any state other than
             // Deactivated counts as foreground.
-            Window.Current.CoreWindow.Activated += (s, a) =>
+            Window.Current.CoreWindow.Activated += on_activated_ = (s, a) =>
             {
                 bool is_in_foreground = a.WindowActivationState != CoreWindowActivationState.Deactivated;
                 logger.Debug("main window active=" + is_in_foreground);
@@ -246,8 +247,15 @@ namespace edit_ui.main
             return await open_startup_pane(startup_run_type.startup);
         }
 
+        // Global handlers would keep a replaced window, and its editor, alive.
         void Main_ui_window_OnUnloaded(object sender, RoutedEventArgs e)
         {
+            Window.Current.CoreWindow.Activated -= on_activated_;
+            global_state.inst.PropertyChanged -= global_state_PropertyChanged;
+            if (try_resize_ != null)
+            {
+                Window.Current.SizeChanged -= try_resize_.OnWindowSizeChanged;
+            }
         }
 
         /// <summary>
