@@ -307,7 +307,7 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 
 
 	void blink_update_cmd() {
-		blinking_ctrl b = new(update_cmd) { blink_time_ms = 1000 * 10, is_blinking = true };
+		new blinking_ctrl(update_cmd) { blink_time_ms = 1000 * 10, is_blinking = true };
 	}
 
 	void update_pane_is_enabled() {
@@ -1257,7 +1257,7 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 				var text = await http_util.read_url(show_html_url);
 				// An empty reply means there is nothing to show.
 				if (text != "") {
-					var ok = await new msg_box { text = text }.show_async();
+					await new msg_box { text = text }.show_async();
 				}
 			}
 

@@ -87,7 +87,7 @@ namespace edit_ui.main
             var view_size = new Size(
                 screen_size.Width / raw_pixels_per_view_pixel,
                 screen_size.Height / raw_pixels_per_view_pixel);
-            ApplicationView.PreferredLaunchViewSize = new Size(view_size.Width, view_size.Height);
+            ApplicationView.PreferredLaunchViewSize = view_size;
             // Both preferred values are static and only take effect on the next launch, not on the
             // window already open.
             ApplicationView.PreferredLaunchWindowingMode = ApplicationViewWindowingMode.PreferredLaunchViewSize;
