@@ -162,8 +162,8 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 		try {
 			switch (a.PropertyName) {
 			case nameof(main_ui_view_model.project):
-				foreach (var effects2Ctrl in effects_ctrls_)
-					effects2Ctrl.model.project = model.project;
+				foreach (var ctrl in effects_ctrls_)
+					ctrl.model.project = model.project;
 
 				timeline_pane.model.project       =  model.project;
 				video_pane.model.project          =  model.project;
@@ -674,8 +674,8 @@ public partial class main_ui_ctrl : UserControl, IDisposable {
 			properties_ctrl.refresh();
 			break;
 		case nameof(timeline_pane.model.wants_refresh_presets):
-			foreach (var e2c in effects_ctrls_)
-				e2c.refresh_presets();
+			foreach (var ctrl in effects_ctrls_)
+				ctrl.refresh_presets();
 			break;
 
 		case nameof(timeline_pane.model.wants_save):

@@ -135,13 +135,13 @@ namespace edit_ui.main
         /// Any failure while building or attaching the editor is treated as fatal: it is logged, a
         /// message is shown and the app exits.
         /// </summary>
-        async Task create_main_ctrl(startup.startup_info create)
+        async Task create_main_ctrl(startup.startup_info create_info)
         {
             try
             {
                 track_event.main_window("show");
 
-                main_ = new main_ui_ctrl(create);
+                main_ = new main_ui_ctrl(create_info);
                 grid.Children.Add(main_);
 
 
